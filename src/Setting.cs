@@ -99,6 +99,14 @@ namespace priteVex
 			// Xml and Ini are created only in Load, so Load must run before Save. Keys and formats
 			// here must match what Load parses: comma-separated parts, booleans as "1"/"0", and
 			// colours as ARGB ints.
+
+			//xml 파일이 없으면 생성
+			// A missing XML file is created before the values are set, so that they have a document
+			// to go into. The INI file is created after them, before Flush writes into it.
+			if (this.isXML == true && !this.Xml.Exist())
+			{
+				this.Xml.CreateFile();
+			}
 			Type t = this.GetType();
 			foreach (MethodInfo item in t.GetMethods())
 			{
@@ -171,16 +179,8 @@ namespace priteVex
 			}
 
 
-			//xml 파일이 없으면 생성
 			if (this.isXML == true)
 			{
-
-
-				// The file is created first so that Save or Flush has something to write into.
-				if (!this.Xml.Exist())
-				{
-					this.Xml.CreateFile();
-				}
 				this.Xml.Save();//XML 저장
 			}
 			else

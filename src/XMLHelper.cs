@@ -188,6 +188,15 @@ namespace priteVex
             return true;
         }
 
+        /// <summary>
+        /// One key of the group "userdata", read with get_Data and written with set_Data.
+        /// </summary>
+        public string this[string subkey]
+        {
+            get { return get_Data(subkey); }
+            set { set_Data(subkey, value); }
+        }
+
         public bool Save()
         {
             if (Docu == null) return false; 
