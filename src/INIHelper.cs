@@ -21,23 +21,18 @@ namespace priteVex
             File = Filename;
             if (!Exist()) return;
 
-            Dictionary<string, string> section = null;
+            string appkey = null;
             foreach (string line in System.IO.File.ReadAllLines(Filename, Encoding.UTF8))
             {
                 int eq = line.IndexOf('=');
                 if (line.StartsWith("[") && line.EndsWith("]"))
                 {
-                    string appkey = line.Substring(1, line.Length - 2);
-                    if (!sections.TryGetValue(appkey, out section))
-                    {
-                        section = new Dictionary<string, string>();
-                        sections.Add(appkey, section);
-                    }
+                    appkey = line.Substring(1, line.Length - 2);
                 }
-                else if (section != null && eq > 0)
+                else if (appkey != null && eq > 0)
                 {
                     // The value is all that follows the first '='.
-                    section[line.Substring(0, eq)] = line.Substring(eq + 1);
+                    set_Data(appkey, line.Substring(0, eq), line.Substring(eq + 1));
                 }
             }
         }
