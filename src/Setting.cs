@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
@@ -69,7 +70,7 @@ namespace priteVex
 
 
 					var nValue = GetType().GetMethod("get_" + descriptor.Name).Invoke(this, null);
-					string sValue = nValue.ToString();
+					string sValue = Convert.ToString(nValue);
 					s.AppendLine(string.Format("{0}({1}) = {2}", descriptor.Name, descriptor.DisplayName, sValue));
 				}
 			}
@@ -101,9 +102,9 @@ namespace priteVex
 			// colours as ARGB ints.
 
 			//xml 파일이 없으면 생성
-			// A missing XML file is created before the values are set, so that they have a document
-			// to go into. The INI file is created after them, before Flush writes into it.
-			if (this.isXML == true && !this.Xml.Exist())
+			// A missing or unreadable XML file is created before the values are set, so that they have
+			// a document to go into. The INI file is created after them, before Flush writes into it.
+			if (this.isXML == true && (!this.Xml.Exist() || this.Xml.Root == null))
 			{
 				this.Xml.CreateFile();
 			}
@@ -118,7 +119,7 @@ namespace priteVex
 				string varType = item.ReturnType.Name.ToLower();
 				object realValue = this.GetType().GetMethod(funcVariableName).Invoke(this, null);
 				//데이터 변환 과정
-				string value = realValue.ToString();
+				string value = Convert.ToString(realValue);
 				if (varType == "padding")
 				{
 					System.Windows.Forms.Padding z = (System.Windows.Forms.Padding)realValue;
@@ -132,7 +133,7 @@ namespace priteVex
 				else if (varType == "rectanglef")
 				{
 					System.Drawing.RectangleF z = (System.Drawing.RectangleF)realValue;
-					value = string.Format("{0},{1},{2},{3}", z.X, z.Y, z.Width, z.Height);
+					value = string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", z.X, z.Y, z.Width, z.Height);
 				}
 				else if (varType == "boolean")
 				{
@@ -151,7 +152,7 @@ namespace priteVex
 				else if (varType == "pointf")
 				{
 					System.Drawing.PointF z = (System.Drawing.PointF)realValue;
-					value = string.Format("{0},{1}", z.X, z.Y);
+					value = string.Format(CultureInfo.InvariantCulture, "{0},{1}", z.X, z.Y);
 				}
 				else if (varType == "size")
 				{
@@ -161,7 +162,7 @@ namespace priteVex
 				else if (varType == "sizef")
 				{
 					System.Drawing.SizeF z = (System.Drawing.SizeF)realValue;
-					value = string.Format("{0},{1}", z.Width, z.Height);
+					value = string.Format(CultureInfo.InvariantCulture, "{0},{1}", z.Width, z.Height);
 				}
 				else if (varType == "datetime" || varType == "date")
 				{
@@ -280,12 +281,16 @@ namespace priteVex
 					if (!string.IsNullOrEmpty(value))
 					{
 						string[] arrValues = value.Split(',');
-						// Only the part count is checked here. Each part must still parse as an
-						// int.
+						// Only the part count is checked here. A part that isn't an int, or a missing
+						// setter, leaves the property unchanged.
 						if (arrValues.Length != 4) { MsgE("설정값의 값이 잘못되어 기본값(0,0,0,0) 으로 설정합니다", KeyName); arrValues = new string[] { "0", "0", "0", "0" }; }
 
-						var nValue = new System.Windows.Forms.Padding(int.Parse(arrValues[0]), int.Parse(arrValues[1]), int.Parse(arrValues[2]), int.Parse(arrValues[3]));
-						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { nValue });
+						try
+						{
+							var nValue = new System.Windows.Forms.Padding(int.Parse(arrValues[0]), int.Parse(arrValues[1]), int.Parse(arrValues[2]), int.Parse(arrValues[3]));
+							this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { nValue });
+						}
+						catch { }
 					}
 				}
 
@@ -294,7 +299,11 @@ namespace priteVex
 				if (varType == "boolean" && (value == "1" || value == "0"))
 				{
 					var n = value == "1";
-					this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { n });
+					try
+					{
+						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { n });
+					}
+					catch { }
 				}
 
 
@@ -333,9 +342,9 @@ namespace priteVex
 						MsgE("설정값의 값이 잘못되어 기본값(0,0,0,0) 으로 설정합니다", KeyName); arrValues = new string[] { "0", "0", "0", "0" };
 					}
 
-					System.Drawing.Rectangle nValue = new System.Drawing.Rectangle(int.Parse(arrValues[0]), int.Parse(arrValues[1]), int.Parse(arrValues[2]), int.Parse(arrValues[3]));
 					try
 					{
+						System.Drawing.Rectangle nValue = new System.Drawing.Rectangle(int.Parse(arrValues[0]), int.Parse(arrValues[1]), int.Parse(arrValues[2]), int.Parse(arrValues[3]));
 						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { nValue });
 					}
 					catch { }
@@ -349,9 +358,9 @@ namespace priteVex
 						MsgE("설정값의 값이 잘못되어 기본값(0,0,0,0) 으로 설정합니다", KeyName); arrValues = new string[] { "0", "0", "0", "0" };
 					}
 
-					System.Drawing.RectangleF nValue = new System.Drawing.RectangleF(float.Parse(arrValues[0]), float.Parse(arrValues[1]), float.Parse(arrValues[2]), float.Parse(arrValues[3]));
 					try
 					{
+						System.Drawing.RectangleF nValue = new System.Drawing.RectangleF(float.Parse(arrValues[0], CultureInfo.InvariantCulture), float.Parse(arrValues[1], CultureInfo.InvariantCulture), float.Parse(arrValues[2], CultureInfo.InvariantCulture), float.Parse(arrValues[3], CultureInfo.InvariantCulture));
 						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { nValue });
 					}
 					catch { }
@@ -362,9 +371,9 @@ namespace priteVex
 					string[] arrValues = value.Split(',');
 					if (arrValues.Length != 2) { MsgE("설정값의 값이 잘못되어 기본값(0,0) 으로 설정합니다", KeyName); arrValues = new string[] { "0", "0" }; }
 
-					System.Drawing.Point nValue = new System.Drawing.Point(int.Parse(arrValues[0]), int.Parse(arrValues[1]));
 					try
 					{
+						System.Drawing.Point nValue = new System.Drawing.Point(int.Parse(arrValues[0]), int.Parse(arrValues[1]));
 						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { nValue });
 					}
 					catch { }
@@ -375,9 +384,9 @@ namespace priteVex
 					string[] arrValues = value.Split(',');
 					if (arrValues.Length != 2) { MsgE("설정값의 값이 잘못되어 기본값(0,0) 으로 설정합니다", KeyName); arrValues = new string[] { "0", "0" }; }
 
-					System.Drawing.PointF nValue = new System.Drawing.PointF(float.Parse(arrValues[0]), float.Parse(arrValues[1]));
 					try
 					{
+						System.Drawing.PointF nValue = new System.Drawing.PointF(float.Parse(arrValues[0], CultureInfo.InvariantCulture), float.Parse(arrValues[1], CultureInfo.InvariantCulture));
 						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { nValue });
 					}
 					catch { }
@@ -388,9 +397,9 @@ namespace priteVex
 					string[] arrValues = value.Split(',');
 					if (arrValues.Length != 2) { MsgE("설정값의 값이 잘못되어 기본값(0,0) 으로 설정합니다", KeyName); arrValues = new string[] { "0", "0" }; }
 
-					System.Drawing.Size nValue = new System.Drawing.Size(int.Parse(arrValues[0]), int.Parse(arrValues[1]));
 					try
 					{
+						System.Drawing.Size nValue = new System.Drawing.Size(int.Parse(arrValues[0]), int.Parse(arrValues[1]));
 						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { nValue });
 					}
 					catch { }
@@ -401,9 +410,9 @@ namespace priteVex
 					string[] arrValues = value.Split(',');
 					if (arrValues.Length != 2) { MsgE("설정값의 값이 잘못되어 기본값(0,0) 으로 설정합니다", KeyName); arrValues = new string[] { "0", "0" }; }
 
-					System.Drawing.SizeF nValue = new System.Drawing.SizeF(float.Parse(arrValues[0]), float.Parse(arrValues[1]));
 					try
 					{
+						System.Drawing.SizeF nValue = new System.Drawing.SizeF(float.Parse(arrValues[0], CultureInfo.InvariantCulture), float.Parse(arrValues[1], CultureInfo.InvariantCulture));
 						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { nValue });
 					}
 					catch { }
@@ -423,7 +432,7 @@ namespace priteVex
 						{
 							string sMemo = "다음 데이터({0})가 숫자형태가 아니므로 기본값 0으로 복원됩니다.";
 							sMemo = string.Format(sMemo, value);
-							MsgE(sMemo, "확인(" + KeyName + ")");
+							MsgE(sMemo, KeyName);
 							value = "0";
 						}
 					}
@@ -451,7 +460,7 @@ namespace priteVex
 						{
 							string sMemo = "다음 데이터({0})가 숫자형태가 아니므로 기본값 0으로 복원됩니다.";
 							sMemo = string.Format(sMemo, value);
-							MsgE(sMemo, "확인(" + KeyName + ")");
+							MsgE(sMemo, KeyName);
 							value = "0";
 						}
 					}
@@ -476,7 +485,7 @@ namespace priteVex
 						{
 							string sMemo = "다음 데이터({0})가 숫자형태가 아니므로 기본값 0으로 복원됩니다.";
 							sMemo = string.Format(sMemo, value);
-							MsgE(sMemo, "확인(" + KeyName + ")");
+							MsgE(sMemo, KeyName);
 							value = "0";
 						}
 						else if (double.Parse(value) < 0)
@@ -505,7 +514,7 @@ namespace priteVex
 						{
 							string sMemo = "다음 데이터({0})가 숫자형태가 아니므로 기본값 0으로 복원됩니다.";
 							sMemo = string.Format(sMemo, value);
-							MsgE(sMemo, "확인(" + KeyName + ")");
+							MsgE(sMemo, KeyName);
 							value = "0";
 						}
 					}
@@ -530,7 +539,7 @@ namespace priteVex
 						{
 							string sMemo = "다음 데이터({0})가 숫자형태가 아니므로 기본값 0으로 복원됩니다.";
 							sMemo = string.Format(sMemo, value);
-							MsgE(sMemo, "확인(" + KeyName + ")");
+							MsgE(sMemo, KeyName);
 							value = "0";
 						}
 						else if (double.Parse(value) < 0)
@@ -562,7 +571,7 @@ namespace priteVex
 						{
 							string sMemo = "다음 데이터({0})가 숫자형태가 아니므로 기본값 0으로 복원됩니다.";
 							sMemo = string.Format(sMemo, value);
-							MsgE(sMemo, "확인(" + KeyName + ")");
+							MsgE(sMemo, KeyName);
 							value = "0";
 						}
 					}
@@ -588,7 +597,7 @@ namespace priteVex
 						{
 							string sMemo = "다음 데이터({0})가 숫자형태가 아니므로 기본값 0으로 복원됩니다.";
 							sMemo = string.Format(sMemo, value);
-							MsgE(sMemo, "확인(" + KeyName + ")");
+							MsgE(sMemo, KeyName);
 							value = "0";
 						}
 					}
@@ -611,7 +620,7 @@ namespace priteVex
 						{
 							string sMemo = "다음 데이터({0})가 숫자형태가 아니므로 기본값 0으로 복원됩니다.";
 							sMemo = string.Format(sMemo, value);
-							MsgE(sMemo, "확인(" + KeyName + ")");
+							MsgE(sMemo, KeyName);
 							value = "0";
 						}
 						else if (double.Parse(value) < 0)
@@ -671,7 +680,7 @@ namespace priteVex
 						{
 							string sMemo = "다음 날짜시간데이터({0})가 오류가 있어서 기본값(1982-11-23)으로 복원됩니다";
 							sMemo = string.Format(sMemo, value);
-							MsgE(sMemo, "확인(" + KeyName + ")");
+							MsgE(sMemo, KeyName);
 							value = "1982-11-23";
 						}
 					}
@@ -695,7 +704,7 @@ namespace priteVex
 						{
 							string sMemo = "다음 데이터({0})가 숫자형태가 아니므로 기본값 0으로 복원됩니다.";
 							sMemo = string.Format(sMemo, value);
-							MsgE(sMemo, "확인(" + KeyName + ")");
+							MsgE(sMemo, KeyName);
 							value = "0";
 						}
 					}

@@ -141,7 +141,7 @@ namespace priteVex
             var nd = nodes.SelectSingleNode(subkey, nsmgr);
             // Also tries the unprefixed name, so a key written without the namespace by set_Data
             // is still found; the prefixed match wins when both exist.
-            var dt = nodes.SelectSingleNode(subkey);
+            var dt = nodes.SelectSingleNode(subkey.Substring(subkey.IndexOf(':') + 1));
 
             if (nd == null && dt == null) return defaltvalue;
 

@@ -34,6 +34,12 @@ namespace priteVex.Tests
             Assert.Equal("1", x.get_Data("a"));
             Assert.True(x.set_Data("b", "2"));
             Assert.Equal("2", doc.DocumentElement["userdata"]["b"].InnerText);
+
+            // Keys in the default namespace are read by prefix; one in no namespace by its plain name.
+            doc.LoadXml("<root xmlns='http://zenvimex.com'><userdata><a>1</a><b xmlns=''>2</b></userdata></root>");
+            x = new XMLHelper(doc);
+            Assert.Equal("1", x.get_Data("x:userdata", "x:a"));
+            Assert.Equal("2", x.get_Data("x:userdata", "x:b"));
         }
 
         [Fact]

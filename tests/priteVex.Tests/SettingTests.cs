@@ -1,7 +1,9 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -44,6 +46,15 @@ namespace priteVex.Tests
         public RectangleF RectF { get; set; }
     }
 
+    public class Odd : Setting
+    {
+        public string Note { get; set; }
+        public bool On { get { return true; } }
+        public Padding Margin { get; private set; }
+        public override void AfterLoad() { }
+        public override void AfterSave() { }
+    }
+
     public class SettingTests
     {
         public static string NewPath(string ext)
@@ -58,11 +69,20 @@ namespace priteVex.Tests
         }
 
         // Load on a new file would warn for the geometry types, so the first Save is given its helper
-        // directly; Load then reads that new file and Save writes to it again.
+        // directly; Load then reads that new file and Save writes to it again. German writes decimal
+        // commas.
         [Theory]
-        [InlineData(".xml")]
-        [InlineData(".ini")]
-        public void EveryType_IsSavedAndLoadedBack(string ext)
+        [InlineData(".xml", "ko-KR")]
+        [InlineData(".ini", "de-DE")]
+        public void EveryType_IsSavedAndLoadedBack(string ext, string culture)
+        {
+            var old = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo(culture);
+            try { SaveAndLoadEveryType(ext); }
+            finally { Thread.CurrentThread.CurrentCulture = old; }
+        }
+
+        static void SaveAndLoadEveryType(string ext)
         {
             var path = NewPath(ext);
             var a = new Full { filename = path, isXML = ext == ".xml" };
@@ -91,11 +111,13 @@ namespace priteVex.Tests
         }
 
         [Theory]
-        [InlineData(".xml")]
-        [InlineData(".ini")]
-        public void NewFile_LoadsDefaults_AndKeepsTheFirstSave(string ext)
+        [InlineData(".xml", null)]
+        [InlineData(".ini", null)]
+        [InlineData(".xml", "")]
+        public void NewFile_LoadsDefaults_AndKeepsTheFirstSave(string ext, string content)
         {
             var path = NewPath(ext);
+            if (content != null) File.WriteAllText(path, content);
             var a = new Basic { Number = 3 };
             a.Load(path);
             Assert.Equal(0, a.Number);
@@ -118,13 +140,30 @@ namespace priteVex.Tests
         public void Load_KeepsValuesThatDoNotParse_AndPicksIniByExtensionInAnyCase()
         {
             var path = NewPath(".INI");
-            File.WriteAllText(path, "[userdata]\nNumber=1.5\nFlag=yes\nColour=\n");
-            var s = new Basic { Number = 3 };
+            File.WriteAllText(path, "[userdata]\nNumber=1.5\nFlag=yes\nColour=\nPad=1,2,x,4\nPt=1,x\nPtF=1,x\n"
+                + "Sz=x,2\nSzF=x,2\nRect=1.5,2,3,4\nRectF=1e40,0,0,0\n");
+            var s = new Full { Number = 3, Pad = new Padding(9), Pt = new Point(9, 9), Rect = new Rectangle(9, 9, 9, 9) };
             s.Load(path);
             Assert.False(s.isXML);
             Assert.Equal(3, s.Number);
             Assert.True(s.Flag);
             Assert.Equal(Color.Red, s.Colour);
+            Assert.Equal(new Padding(9), s.Pad);
+            Assert.Equal(new Point(9, 9), s.Pt);
+            Assert.Equal(new Rectangle(9, 9, 9, 9), s.Rect);
+        }
+
+        [Fact]
+        public void NullIsSavedAsEmpty_AndSettersThatAreNotPublicAreSkipped()
+        {
+            var path = NewPath(".xml");
+            var a = new Odd();
+            a.Load(path);
+            a.Note = null;
+            a.Save();
+            var b = new Odd { Note = "x" };
+            b.Load(path);
+            Assert.Equal("", b.Note);
         }
 
         [Fact]
