@@ -269,7 +269,7 @@ namespace priteVex
 					{
 						// A missing setter or a failing setter is swallowed, and the property
 						// keeps its value.
-						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { value });
+						this.GetType().GetMethod("set_" + KeyName).Invoke(this, new object[] { value });
 					}
 					catch { }
 					continue;
@@ -288,7 +288,7 @@ namespace priteVex
 						try
 						{
 							var nValue = new System.Windows.Forms.Padding(int.Parse(arrValues[0]), int.Parse(arrValues[1]), int.Parse(arrValues[2]), int.Parse(arrValues[3]));
-							this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { nValue });
+							this.GetType().GetMethod("set_" + KeyName).Invoke(this, new object[] { nValue });
 						}
 						catch { }
 					}
@@ -301,7 +301,7 @@ namespace priteVex
 					var n = value == "1";
 					try
 					{
-						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { n });
+						this.GetType().GetMethod("set_" + KeyName).Invoke(this, new object[] { n });
 					}
 					catch { }
 				}
@@ -326,7 +326,7 @@ namespace priteVex
 
 					try
 					{
-						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { cValue });
+						this.GetType().GetMethod("set_" + KeyName).Invoke(this, new object[] { cValue });
 					}
 					catch { }
 				}
@@ -345,7 +345,7 @@ namespace priteVex
 					try
 					{
 						System.Drawing.Rectangle nValue = new System.Drawing.Rectangle(int.Parse(arrValues[0]), int.Parse(arrValues[1]), int.Parse(arrValues[2]), int.Parse(arrValues[3]));
-						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { nValue });
+						this.GetType().GetMethod("set_" + KeyName).Invoke(this, new object[] { nValue });
 					}
 					catch { }
 				}
@@ -361,7 +361,7 @@ namespace priteVex
 					try
 					{
 						System.Drawing.RectangleF nValue = new System.Drawing.RectangleF(float.Parse(arrValues[0], CultureInfo.InvariantCulture), float.Parse(arrValues[1], CultureInfo.InvariantCulture), float.Parse(arrValues[2], CultureInfo.InvariantCulture), float.Parse(arrValues[3], CultureInfo.InvariantCulture));
-						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { nValue });
+						this.GetType().GetMethod("set_" + KeyName).Invoke(this, new object[] { nValue });
 					}
 					catch { }
 				}
@@ -374,7 +374,7 @@ namespace priteVex
 					try
 					{
 						System.Drawing.Point nValue = new System.Drawing.Point(int.Parse(arrValues[0]), int.Parse(arrValues[1]));
-						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { nValue });
+						this.GetType().GetMethod("set_" + KeyName).Invoke(this, new object[] { nValue });
 					}
 					catch { }
 				}
@@ -387,7 +387,7 @@ namespace priteVex
 					try
 					{
 						System.Drawing.PointF nValue = new System.Drawing.PointF(float.Parse(arrValues[0], CultureInfo.InvariantCulture), float.Parse(arrValues[1], CultureInfo.InvariantCulture));
-						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { nValue });
+						this.GetType().GetMethod("set_" + KeyName).Invoke(this, new object[] { nValue });
 					}
 					catch { }
 				}
@@ -400,7 +400,7 @@ namespace priteVex
 					try
 					{
 						System.Drawing.Size nValue = new System.Drawing.Size(int.Parse(arrValues[0]), int.Parse(arrValues[1]));
-						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { nValue });
+						this.GetType().GetMethod("set_" + KeyName).Invoke(this, new object[] { nValue });
 					}
 					catch { }
 				}
@@ -413,7 +413,7 @@ namespace priteVex
 					try
 					{
 						System.Drawing.SizeF nValue = new System.Drawing.SizeF(float.Parse(arrValues[0], CultureInfo.InvariantCulture), float.Parse(arrValues[1], CultureInfo.InvariantCulture));
-						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { nValue });
+						this.GetType().GetMethod("set_" + KeyName).Invoke(this, new object[] { nValue });
 					}
 					catch { }
 				}
@@ -442,7 +442,7 @@ namespace priteVex
 					// below.
 					try
 					{
-						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { float.Parse(value) });
+						this.GetType().GetMethod("set_" + KeyName).Invoke(this, new object[] { float.Parse(value) });
 					}
 					catch { }
 				}
@@ -467,7 +467,7 @@ namespace priteVex
 
 					try
 					{
-						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { short.Parse(value) });
+						this.GetType().GetMethod("set_" + KeyName).Invoke(this, new object[] { short.Parse(value) });
 					}
 					catch { }
 				}
@@ -497,7 +497,7 @@ namespace priteVex
 
 					try
 					{
-						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { ushort.Parse(value) });
+						this.GetType().GetMethod("set_" + KeyName).Invoke(this, new object[] { ushort.Parse(value) });
 					}
 					catch { }
 				}
@@ -521,7 +521,7 @@ namespace priteVex
 
 					try
 					{
-						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { double.Parse(value) });
+						this.GetType().GetMethod("set_" + KeyName).Invoke(this, new object[] { double.Parse(value) });
 					}
 					catch { }
 				}
@@ -553,7 +553,7 @@ namespace priteVex
 
 					try
 					{
-						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { ulong.Parse(value) });
+						this.GetType().GetMethod("set_" + KeyName).Invoke(this, new object[] { ulong.Parse(value) });
 					}
 					catch { }
 				}
@@ -578,7 +578,7 @@ namespace priteVex
 
 					try
 					{
-						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { long.Parse(value) });
+						this.GetType().GetMethod("set_" + KeyName).Invoke(this, new object[] { long.Parse(value) });
 					}
 					catch { }
 				}
@@ -604,7 +604,7 @@ namespace priteVex
 
 					try
 					{
-						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { int.Parse(value) });
+						this.GetType().GetMethod("set_" + KeyName).Invoke(this, new object[] { int.Parse(value) });
 					}
 					catch { }
 				}
@@ -631,7 +631,7 @@ namespace priteVex
 					}
 					try
 					{
-						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { uint.Parse(value) });
+						this.GetType().GetMethod("set_" + KeyName).Invoke(this, new object[] { uint.Parse(value) });
 					}
 					catch { }
 				}
@@ -657,7 +657,7 @@ namespace priteVex
 
 					try
 					{
-						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { byte.Parse(value) });
+						this.GetType().GetMethod("set_" + KeyName).Invoke(this, new object[] { byte.Parse(value) });
 					}
 					catch { }
 				}
@@ -687,7 +687,7 @@ namespace priteVex
 
 					try
 					{
-						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { DateTime.Parse(value) });
+						this.GetType().GetMethod("set_" + KeyName).Invoke(this, new object[] { DateTime.Parse(value) });
 					}
 					catch { }
 				}
@@ -710,7 +710,7 @@ namespace priteVex
 					}
 					try
 					{
-						this.GetType().GetMethod(Convert.ToString("set_") + KeyName).Invoke(this, new object[] { decimal.Parse(value) });
+						this.GetType().GetMethod("set_" + KeyName).Invoke(this, new object[] { decimal.Parse(value) });
 					}
 					catch { }
 				}
