@@ -50,7 +50,6 @@ namespace priteVex
 			s.AppendLine("==============");
 			//프로퍼티 정보 얻기
 			PropertyDescriptorCollection propertyDescriptorCollection = System.ComponentModel.TypeDescriptor.GetProperties(this);
-			string str = string.Empty;
 			foreach (PropertyDescriptor descriptor in propertyDescriptorCollection)
 			{
 				MethodInfo Getter = this.GetType().GetMethod("get_" + descriptor.Name);
@@ -69,7 +68,7 @@ namespace priteVex
 
 
 
-					var nValue = GetType().GetMethod("get_" + descriptor.Name).Invoke(this, null);
+					var nValue = Getter.Invoke(this, null);
 					string sValue = Convert.ToString(nValue);
 					s.AppendLine(string.Format("{0}({1}) = {2}", descriptor.Name, descriptor.DisplayName, sValue));
 				}
@@ -111,13 +110,11 @@ namespace priteVex
 			Type t = this.GetType();
 			foreach (MethodInfo item in t.GetMethods())
 			{
-				ParameterInfo[] methodParameters = item.GetParameters();
 				if (!item.Name.StartsWith("get_")) continue; //getter 가 아니라면 건너 뜁니다
 
 				string KeyName = item.Name.Substring("get_".Length); //이름저장
-				string funcVariableName = item.Name; //함수 이름
 				string varType = item.ReturnType.Name.ToLower();
-				object realValue = this.GetType().GetMethod(funcVariableName).Invoke(this, null);
+				object realValue = this.GetType().GetMethod(item.Name).Invoke(this, null);
 				//데이터 변환 과정
 				string value = Convert.ToString(realValue);
 				if (varType == "padding")
@@ -167,7 +164,7 @@ namespace priteVex
 				else if (varType == "datetime" || varType == "date")
 				{
 					System.DateTime dt = (System.DateTime)realValue;
-					value = string.Format("{0}", dt.ToString("yyyy-MM-dd HH:mm:ss"));
+					value = dt.ToString("yyyy-MM-dd HH:mm:ss");
 				}
 
 
@@ -246,11 +243,9 @@ namespace priteVex
 			Type t = this.GetType();
 			foreach (MethodInfo item in t.GetMethods())
 			{
-				ParameterInfo[] methodParameters = item.GetParameters();
 				if (!item.Name.StartsWith("get_")) continue; //getter 가 아니라면 건너 뜁니다
 
 				string KeyName = item.Name.Substring("get_".Length); //이름저장
-				string funcVariableName = item.Name; //함수 이름
 				string varType = item.ReturnType.Name.ToLower();
 				string value = string.Empty;
 
