@@ -46,7 +46,7 @@ namespace priteVex
             File = Filename;
             if (Exist())
             {
-                string file = System.IO.File.ReadAllText(Filename, Encoding.UTF8);
+                string text = System.IO.File.ReadAllText(Filename, Encoding.UTF8);
                 vDocu = new System.Xml.XmlDocument();
 
                 nsmgr = new System.Xml.XmlNamespaceManager(new System.Xml.NameTable());
@@ -54,7 +54,7 @@ namespace priteVex
 
                 try
                 {
-                    vDocu.LoadXml(file);
+                    vDocu.LoadXml(text);
                     Root = vDocu.DocumentElement;
                 }
                 catch
@@ -114,8 +114,7 @@ namespace priteVex
         public System.Xml.XmlNodeList GetNodes(string appkey)
         {
             if (Docu == null) return null;
-            System.Xml.XmlNodeList nd = Root.SelectNodes(appkey, nsmgr);
-            return nd;
+            return Root.SelectNodes(appkey, nsmgr);
         }
 
         public bool Autoflush
@@ -135,15 +134,15 @@ namespace priteVex
             if (Root == null) return defaltvalue;
             if (!Exist()) return defaltvalue;
 
-            var nodes = Root.SelectSingleNode(appkey, nsmgr);
-            if (nodes == null) return defaltvalue;
+            var group = Root.SelectSingleNode(appkey, nsmgr);
+            if (group == null) return defaltvalue;
 
-            var nd = nodes.SelectSingleNode(subkey, nsmgr);
+            var nd = group.SelectSingleNode(subkey, nsmgr);
             // Also tries the unprefixed name, so a key written without the namespace by set_Data
             // is still found; the prefixed match wins when both exist.
-            var dt = nodes.SelectSingleNode(subkey.Substring(subkey.IndexOf(':') + 1));
+            var unprefixed = group.SelectSingleNode(subkey.Substring(subkey.IndexOf(':') + 1));
 
-            if (nd == null && dt == null) return defaltvalue;
+            if (nd == null && unprefixed == null) return defaltvalue;
 
             if (nd != null)
             {
@@ -151,7 +150,7 @@ namespace priteVex
             }
             else
             {
-                return dt.InnerText;
+                return unprefixed.InnerText;
             }
         }
         public bool set_Data(string subkey, string value) { return set_Data("userdata", subkey, value); }
@@ -163,20 +162,20 @@ namespace priteVex
             // The group lookup uses the manager as given, so a group appended by this method in no
             // namespace may not be found on a later call, and another group element with the same
             // name gets added.
-            var nodes = Root.SelectSingleNode(appkey, nsmgr);
-            if (nodes == null)
+            var group = Root.SelectSingleNode(appkey, nsmgr);
+            if (group == null)
             {
 
-                nodes = Docu.CreateElement(appkey);
-                Root.AppendChild(nodes);
+                group = Docu.CreateElement(appkey);
+                Root.AppendChild(group);
             }
 
-            var nd = nodes.SelectSingleNode(subkey, nsmgr);
+            var nd = group.SelectSingleNode(subkey, nsmgr);
             if (nd == null)
             {
                 nd = Docu.CreateElement(subkey);
                 nd.InnerText = value;
-                nodes.AppendChild(nd);
+                group.AppendChild(nd);
             }
             else
             {
